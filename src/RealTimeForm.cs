@@ -358,7 +358,8 @@ namespace DT_171H
                 if (isShowAlarm)
                 {
                     tempList2.Add(newTime, newdata);
-                   
+                    highList2.Add(newTime, alarmHigh);
+                    lowList2.Add(newTime, alarmLow);
                 }
                 else
                     tempList2.Add(newTime, newdata);
@@ -519,7 +520,11 @@ namespace DT_171H
             for (int j = 0; j < 1; j++)    //start record
             {
                 tempList2.Add(newTime, start_temp);
-               
+                if (isShowAlarm)
+                {
+                    highList2.Add(newTime, alarmHigh);
+                    lowList2.Add(newTime, alarmLow);
+                }
             }
             
             //added to add single point to show
@@ -1035,6 +1040,7 @@ namespace DT_171H
                 try
                 {
                     dataGridView1.Rows.Clear();
+                    dataList_realtime.Clear();
                     userControl_Chart1.zedGraphControl_chart.GraphPane.CurveList.Clear();
                     userControl_Chart1.zedGraphControl_chart.GraphPane.GraphObjList.Clear();
                     userControl_Chart1.zedGraphControl_chart.AxisChange();
