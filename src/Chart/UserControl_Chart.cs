@@ -9,17 +9,11 @@ namespace DT_171H.Chart
             InitializeComponent();
         }
 
-        private bool ischecked;
         //setting it true refreshes the graph
         public bool isChecked
         {
-            get
-            {
-                return ischecked;
-            }
             set
             {
-                ischecked = value;
                 if (value)
                 {
                     zedGraphControl_chart.AxisChange();
