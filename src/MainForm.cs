@@ -28,7 +28,6 @@ namespace DT_171H
         {
             if (meterFile != null)
             {
-                realTimeForm.isfirstOpen = true;
                 realTimeForm.StartRunOpenFile(meterFile);
             }
         }

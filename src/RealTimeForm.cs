@@ -224,7 +224,7 @@ namespace DT_171H
             
             if (dt171protocal.hexStringIsCorrectRealData(byteHex))
             {
-                if (dataGridView1.Rows.Count == maxNum)
+                if (dataGridView1.Rows.Count >= maxNum)
                 {
                     e.Graphics.DrawString("Record data is already the maximum", new Font("Arial", 12, FontStyle.Bold), Brushes.Gray, new PointF(11, 96));
                     return;
@@ -704,6 +704,7 @@ namespace DT_171H
 
                     //文件反序列化
                     var bFormmater = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    bFormmater.Binder = new ClassSerializeBinder();
                     var objectCopy = bFormmater.Deserialize(ms) as ClassSerialize;
                     ms.Close();
                     var listrw = objectCopy.DataContent;
@@ -745,6 +746,7 @@ namespace DT_171H
 
                     //文件反序列化
                     var bFormmater = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    bFormmater.Binder = new ClassSerializeBinder();
                     var objectCopy = bFormmater.Deserialize(ms) as ClassSerialize;
                     ms.Close();
                     var listrw = objectCopy.DataContent;
@@ -753,6 +755,7 @@ namespace DT_171H
                     dataList_download.Clear();
                     resetDownload();
                     dataGridView2.Rows.Clear();
+                    isfirstOpen = true;
                     isStopOpen = false;
                     downprocess = new downProcessForm();
                     downprocess.Owner = this;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using DT_170C.Properties;
@@ -200,17 +201,39 @@ namespace Datalogger.Tests
             }
         }
 
+        [Serializable]
+        public class NotMeterData
+        {
+            public static bool made;
+
+            [OnDeserialized]
+            private void Made(StreamingContext context)
+            {
+                made = true;
+            }
+        }
+
         [Fact]
         public void FileThatIsNoMeterFileGivesNoRows()
         {
-            string path = Path.Combine(dir, "notes.IMTR");
-            File.WriteAllText(path, "not a meter file");
-            using (MainForm main = Start(path))
+            string text = Path.Combine(dir, "notes.IMTR");
+            File.WriteAllText(text, "not a meter file");
+            string other = Path.Combine(dir, "other.IMTR");
+            using (FileStream stream = new FileStream(other, FileMode.Create))
             {
-                Pump(() => dialogs.Count > 0);
-                Assert.Equal(new[] { "MessageBoxForm" }, dialogs);
-                Assert.Equal(0, main.realTimeForm.dataGridView2.Rows.Count);
+                new BinaryFormatter().Serialize(stream, new NotMeterData());
             }
+            foreach (string path in new[] { text, other })
+            {
+                dialogs.Clear();
+                using (MainForm main = Start(path))
+                {
+                    Pump(() => dialogs.Count > 0);
+                    Assert.Equal(new[] { "MessageBoxForm" }, dialogs);
+                    Assert.Equal(0, main.realTimeForm.dataGridView2.Rows.Count);
+                }
+            }
+            Assert.False(NotMeterData.made);
         }
 
         [Fact]
