@@ -230,7 +230,6 @@ namespace DT_171H
                     return;
                 }
                 string temp = dt171protocal.getRealDataTemp(byteHex[5], byteHex[6]).ToString("F2");
-                float tempf = float.Parse(temp);
 
                 e.Graphics.DrawString(temp, new Font("Arial", 44, FontStyle.Bold), Brushes.Black, new PointF(20, 66));
                 if (DeviceType == 1) 
@@ -261,13 +260,13 @@ namespace DT_171H
                         dataList_realtime.Add(new string[] { "mA" });
                     }
                 }
-                dataList_realtime.Add(new string[] { (recordNum).ToString(), temp, DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") });
+                dataList_realtime.Add(new string[] { recordNum.ToString(), temp, DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") });
                 UpdateGraph1(userControl_Chart1, temp, "Time");
 
                 //add to excel file
                 try
                 {
-                    string line = (recordNum).ToString()+
+                    string line = recordNum.ToString()+
                         "," + temp + "," +
                         DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + "\r\n";
                     File.AppendAllText(Application.StartupPath + "\\RecordData\\" + autoSaveName + ".csv", line);
@@ -948,7 +947,7 @@ namespace DT_171H
                             myStream.Close();
 
                             isFileSave = true;
-                            MessageBox.Show("Data has been exported to：" + saveFileDialog.FileName.ToString(), "Exporting Completed", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            MessageBox.Show("Data has been exported to：" + saveFileDialog.FileName, "Exporting Completed", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                         catch (Exception e)
                         {
